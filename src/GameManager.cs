@@ -151,6 +151,7 @@ public class GameManager : ManagerBase
                         cameraManager.Gradient.sprite = cameraManager.gradient1;
                         gameState = GameState.menu;
                         menu();
+                        break;
                     }
                     scoreText.text = "SCORE: " + scoreManager.getScore().ToString("D4");
                     if (getObstacleCount() < 4)
