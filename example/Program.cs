@@ -19,7 +19,7 @@ public static partial class Program
         "RateApp", "LaterRate", "ifYes", "ifNo", "exitClicked"
     };
 
-    static bool birdBelow;
+    static bool birdBelow, quit;
 
     public static void Main()
     {
@@ -30,23 +30,30 @@ public static partial class Program
 
     public static void Run(TextReader input)
     {
-        SceneManager.Clear();
-        bool quit = false;
-        Application.quitting += () => quit = true;
-        BuildScene();
-        SceneManager.LoadScene();
-        birdBelow = false;
-        Frame();
+        Start();
         string line;
         while (!quit && (line = input.ReadLine()) != null)
         {
-            string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            if (words.Length > 0) Command(words[0], words.Length > 1 ? words[1] : "", words.Length > 2 ? words[2] : "");
+            Execute(line);
         }
     }
 
-    static void Command(string command, string name, string argument)
+    // A new start of the game: the scene built, loaded and its first frame run.
+    public static void Start()
     {
+        SceneManager.Clear();
+        quit = birdBelow = false;
+        Application.quitting += () => quit = true;
+        BuildScene();
+        SceneManager.LoadScene();
+        Frame();
+    }
+
+    public static void Execute(string line)
+    {
+        string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0) return;
+        string command = words[0], name = words.ElementAtOrDefault(1) ?? "";
         switch (command)
         {
             case "click" when buttons.Contains(name):
@@ -67,7 +74,7 @@ public static partial class Program
                 else Console.WriteLine("nothing active is tagged " + name);
                 break;
             case "sdk":
-                adSdk.SendMessage(name, argument);
+                adSdk.SendMessage(name, words.ElementAtOrDefault(2) ?? "");
                 break;
             case "wait" when float.TryParse(name, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds):
                 for (int i = 0; i < Math.Round(seconds / Time.deltaTime); i++) Frame();
