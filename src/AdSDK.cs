@@ -33,6 +33,7 @@ public class AdSDK : MonoBehaviour {
 
 	public static void SetNoADSTrue()
     {
+        instance.noADS = true;
     }
 
     public bool noADS

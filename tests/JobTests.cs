@@ -273,4 +273,22 @@ public class JobTests
         Assert.Contains("com.SDKProxy.SendConversion(null)", Game.Run());
         Assert.DoesNotContain("SendConversion", Game.Run());
     }
+
+    [Fact]
+    public void SetNoADSTrueTurnsOffTheBannerAndInterstitials()
+    {
+        Game.Run();
+        string output = Game.Output(() =>
+        {
+            AdSDK.SetNoADSTrue();
+            AdSDK.SetSideBannerVisible(true);
+            AdSDK.ShowInterstitialAd();
+            AdSDK.ShowVideoAd();
+        });
+        Assert.Equal(1, PlayerPrefs.GetInt("NOADS"));
+        Assert.Equal(2, output.Split("WARNING NOADS ENABLED").Length - 1);
+        Assert.DoesNotContain("com.SDKProxy.SetSideBannerVisible", output);
+        Assert.DoesNotContain("com.SDKProxy.ShowInterstitialAd", output);
+        Assert.Contains("com.SDKProxy.ShowVideoAd(null)", output);
+    }
 }
