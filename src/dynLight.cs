@@ -214,19 +214,19 @@ public class dynLight : MonoBehaviour {
         lightMesh.uv = tempVertices2;
 
         int[] tempTriangles = new int[sortedIntersectLIst.Count*3];
-        // Each triangle joins the centre, vertex i and vertex i + 1, and the last one wraps back
-        // to vertex 1.
+        // Each triangle joins the centre, hit vertex i + 1 and hit vertex i + 2, and the last one
+        // closes from hit vertex n back to hit vertex 1.
         for (int i = 0; i < sortedIntersectLIst.Count; i++)
         {
             tempTriangles[i * 3] = 0;
-            tempTriangles[i * 3 + 1] = i;
+            tempTriangles[i * 3 + 1] = i + 1;
             if (i == sortedIntersectLIst.Count - 1)
             {
                 tempTriangles[i * 3 + 2] = 1;
             }
             else
             {
-                tempTriangles[i * 3 + 2] = i + 1;
+                tempTriangles[i * 3 + 2] = i + 2;
             }
         }
         lightMesh.triangles = tempTriangles;

@@ -210,14 +210,18 @@ public class JobTests
     }
 
     [Fact]
-    public void TheLightMeshTakesInTheBlocksNearTheBird()
+    public void TheLightMeshFansOverTheBlocksNearTheBird()
     {
-        var alone = Game.Show();
-        var near = Game.Show(With(Game.Play, Game.Climb(4)));
-        Assert.Equal("19 vertices 18 triangles", alone["light mesh"]);
-        int vertices = int.Parse(near["light mesh"].Split(' ')[0]);
-        Assert.True(vertices > 19);
-        Assert.Equal(vertices - 1 + " triangles", near["light mesh"].Split(' ', 3)[2]);
+        Assert.Equal("19 vertices 18 triangles", Game.Show()["light mesh"]);
+        var show = Game.Show(With(Game.Play, Game.Climb(4)));
+        int[] triangles = Object.FindObjectOfType<dynLight>().GetComponent<MeshFilter>().sharedMesh.triangles;
+        int hits = triangles.Length / 3;
+        var fan = Enumerable.Range(0, hits).Select(t => triangles.Skip(t * 3).Take(3).ToArray()).ToList();
+        Assert.True(hits > 18);
+        Assert.Equal(hits + 1 + " vertices " + hits + " triangles", show["light mesh"]);
+        Assert.All(fan, t => Assert.Equal(3, t.Distinct().Count()));
+        Assert.Equal(Enumerable.Range(1, hits), fan.SelectMany(t => t.Skip(1)).Distinct().OrderBy(v => v));
+        Assert.Equal(new[] { 0, hits, 1 }, fan.Last());
     }
 
     [Fact]
