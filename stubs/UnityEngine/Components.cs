@@ -66,7 +66,6 @@ namespace UnityEngine
 
     public class Camera : Component
     {
-        public bool orthographic = true;
         public float orthographicSize = 5;
 
         // (0,0) to (1,1) span the orthographic view around the camera, at the screen's aspect.
