@@ -32,6 +32,7 @@ public class JobTests
     {
         var shows = Game.Shows(Game.Run(With(Game.Play, "key Escape", "wait 0.1", "show", "click playClicked", "wait 0.1",
             "hit WallDown", "key Escape", "show")));
+        Assert.Equal(2, shows.Count);
         foreach (var show in shows)
         {
             Assert.Equal("menu", show["state"]);
