@@ -214,6 +214,7 @@ public class GameManager : ManagerBase
     public void gameOver()
     {
         countGame++;
+        timerManager.freezeTimer();
         if (gameState != GameState.menu)
         {
             PlayerPrefs.SetInt("roundsCount", PlayerPrefs.GetInt("roundsCount") + 1);
@@ -477,6 +478,7 @@ public class GameManager : ManagerBase
         cameraManager.Sun.sprite = cameraManager.sun1;
         cameraManager.Gradient.sprite = cameraManager.gradient1;
         gameState = GameState.menu;
+        timerManager.freezeTimer();
         firstStartPanel.SetActive(false);
         gameOverPanel.SetActive(false);
         gamePanel.SetActive(false);

@@ -30,9 +30,10 @@ public class JobTests
     [Fact]
     public void MenuClearsTheObstaclesFromAGameOrAGameOver()
     {
-        var shows = Game.Shows(Game.Run(With(Game.Play, "key Escape", "wait 0.1", "show", "click playClicked", "wait 0.1",
+        var shows = Game.Shows(Game.Run(With(Game.Play, "tap left", "key Escape", "wait 10", "show", "click playClicked", "wait 0.1",
             "hit WallDown", "key Escape", "show")));
         Assert.Equal(2, shows.Count);
+        Assert.Equal("20", shows[0]["timer"]);
         foreach (var show in shows)
         {
             Assert.Equal("menu", show["state"]);
@@ -150,6 +151,8 @@ public class JobTests
         Assert.Equal("gameOverPanel", show["panels"]);
         Assert.Equal("SCORE: 0001", show["game over score"]);
         Assert.Equal("BEST SCORE: 0012", show["best score"]);
+        Assert.Equal(1, PlayerPrefs.GetInt("roundsCount"));
+        Game.Go("wait 41");
         Assert.Equal(1, PlayerPrefs.GetInt("roundsCount"));
     }
 
