@@ -274,13 +274,15 @@ public class GameManager : ManagerBase
         Application.OpenURL("market://details?id=bird.gravity.light/");
         PlayerPrefs.SetInt("isRate", 1);
         rateGamePanel.SetActive(false);
-        gameOver();
+        gameState = GameState.gameOver;
+        gameOverPanel.SetActive(true);
     }
 
     public void LaterRate()
     {
         rateGamePanel.SetActive(false);
-        gameOver();
+        gameState = GameState.gameOver;
+        gameOverPanel.SetActive(true);
     }
 
     public void ContinueGame()
