@@ -88,7 +88,7 @@ public class GameManager : ManagerBase
         var last = gameCamera.ViewportToWorldPoint(new Vector2(1, 1));
 
         cameraManager.WallLeft.transform.position = new Vector3(first.x, cameraManager.WallLeft.transform.position.y, cameraManager.WallLeft.transform.position.z);
-        cameraManager.WallRight.transform.position = new Vector3(last.x, cameraManager.WallRight.transform.position.y, cameraManager.WallLeft.transform.position.z);
+        cameraManager.WallRight.transform.position = new Vector3(last.x, cameraManager.WallRight.transform.position.y, cameraManager.WallRight.transform.position.z);
 
         isNewGame = true;
         continueGame = false;
