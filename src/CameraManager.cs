@@ -25,7 +25,7 @@ public class CameraManager : ManagerBase
     public void resetCamera()
     {
         transform.position = new Vector3(0, 0, -10);
-        transform.rotation = new Quaternion(0, 0, 0, 0);
+        transform.rotation = Quaternion.identity;
     }
 
     // Update is called once per frame
@@ -43,6 +43,8 @@ public class CameraManager : ManagerBase
         else if(Shaking)
         {
             Shaking = false;
+            transform.position = originPosition;
+            transform.rotation = originRotation;
         }
     }
     public void SetShaking(bool value)
