@@ -288,7 +288,7 @@ public class dynLight : MonoBehaviour {
 
                 // Only corners within range become ray targets, but every edge of every collider
                 // still becomes a wall line.
-                if (Vector3.Magnitude(p - transform.position) <= range)
+                if (Vector2.Distance(p, transform.position) <= range)
                 {
                     vertices.Add(new Vector2(p.x, p.y));
                 }
