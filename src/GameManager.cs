@@ -19,7 +19,7 @@ public class GameManager : ManagerBase
     public Image miniTut, tut1, tut2, tut3, tut4;
     public Text tutBackButton, tutNextButton;
 
-    int tmp;
+    int skyNumber;
     
     private UnityEngine.Random random;
     
@@ -425,9 +425,7 @@ public class GameManager : ManagerBase
 
     int getObstacleCount()
     {
-        int tmp = 0;
-        tmp += blockList.FindAll(o => o.gameObject.activeInHierarchy == true).Count;
-        return tmp;
+        return blockList.FindAll(o => o.gameObject.activeInHierarchy == true).Count;
     }
 
     GameObject getBlock()
@@ -493,9 +491,9 @@ public class GameManager : ManagerBase
     {
         if (countGame % 3 == 0 && countGame != 0)
         {
-            tmp = UnityEngine.Random.Range(0, 7);
+            skyNumber = UnityEngine.Random.Range(0, 7);
 
-            switch (tmp)
+            switch (skyNumber)
             {
                 case 0:
                     cameraManager.Sun.sprite = cameraManager.sun1;
