@@ -18,7 +18,7 @@ public class TimerManager : ManagerBase {
     private float turnTimer;
     private float turnTimerInterval = 1f;
     private bool isFrozen;
-    int temp;
+    int secondsLeft;
 
     void Start() {
         resetTimer();
@@ -70,10 +70,10 @@ public class TimerManager : ManagerBase {
             }
 
             // The integer cast drops the fraction, so 3.7 elapsed shows as 17.
-            temp = 20 - (int)ringTimer;
-            if (temp < 0)//sometimes temp shown as -1
-                temp = 0;
-            textTimer.text = "" + temp;
+            secondsLeft = 20 - (int)ringTimer;
+            if (secondsLeft < 0)//sometimes secondsLeft shown as -1
+                secondsLeft = 0;
+            textTimer.text = "" + secondsLeft;
 
             ringTimer += Time.deltaTime / 2f;
 
