@@ -189,38 +189,38 @@ public class dynLight : MonoBehaviour {
 
         // Descending angle orders the hits clockwise around the light, so neighbouring entries are
         // neighbouring points on the polygon's edge.
-        List<intersect> sortedIntersectLIst = intersectList.OrderByDescending(x => x.angle).ToList<intersect>();
+        List<intersect> sortedIntersectList = intersectList.OrderByDescending(x => x.angle).ToList<intersect>();
 
-        Vector3[] tempVertices = new Vector3[sortedIntersectLIst.Count + 1];
+        Vector3[] tempVertices = new Vector3[sortedIntersectList.Count + 1];
         // Vertex 0 is the fan centre at the light itself, and the hit points are shifted to be
         // relative to the light's position.
         tempVertices[0] = Vector3.zero;
-        for (int i = 0; i < sortedIntersectLIst.Count; i++)
+        for (int i = 0; i < sortedIntersectList.Count; i++)
         {
-            tempVertices[i + 1] = new Vector3(sortedIntersectLIst[i].x - transform.position.x, sortedIntersectLIst[i].y - transform.position.y, 0f);
+            tempVertices[i + 1] = new Vector3(sortedIntersectList[i].x - transform.position.x, sortedIntersectList[i].y - transform.position.y, 0f);
         }
 
         lightMesh.Clear();
         lightMesh.vertices = tempVertices;
 
         //setting uv's
-        Vector2[] tempVertices2 = new Vector2[tempVertices.Length];
+        Vector2[] uvs = new Vector2[tempVertices.Length];
         // UVs copy each vertex's x and y, so texture coordinates match offsets from the light in
         // world units.
         for (int i = 0; i < tempVertices.Length; i++)
         {
-            tempVertices2[i] = new Vector2(tempVertices[i].x, tempVertices[i].y);
+            uvs[i] = new Vector2(tempVertices[i].x, tempVertices[i].y);
         }
-        lightMesh.uv = tempVertices2;
+        lightMesh.uv = uvs;
 
-        int[] tempTriangles = new int[sortedIntersectLIst.Count*3];
+        int[] tempTriangles = new int[sortedIntersectList.Count*3];
         // Each triangle joins the centre, hit vertex i + 1 and hit vertex i + 2, and the last one
         // closes from hit vertex n back to hit vertex 1.
-        for (int i = 0; i < sortedIntersectLIst.Count; i++)
+        for (int i = 0; i < sortedIntersectList.Count; i++)
         {
             tempTriangles[i * 3] = 0;
             tempTriangles[i * 3 + 1] = i + 1;
-            if (i == sortedIntersectLIst.Count - 1)
+            if (i == sortedIntersectList.Count - 1)
             {
                 tempTriangles[i * 3 + 2] = 1;
             }
