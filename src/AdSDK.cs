@@ -68,10 +68,8 @@ public class AdSDK : MonoBehaviour {
     public static float GetWidthSideBanner()
     {
         Debug.LogWarning("AdSDK\n\tGetWidthSideBanner()");
-        float width = 0;
 		AndroidJavaClass SDKProxy = new AndroidJavaClass(packagePath + ".SDKProxy");
-        width = SDKProxy.CallStatic<float>("getHeightPX", AdSDK.instance.getCurrentActivity());
-        return width;
+        return SDKProxy.CallStatic<float>("getHeightPX", AdSDK.instance.getCurrentActivity());
 
     }
 
