@@ -71,7 +71,7 @@ namespace UnityEngine
             a.w * b.z + a.x * b.y - a.y * b.x + a.z * b.w,
             a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
 
-        // v + w t + u x t with t = 2 u x v; the all-zero rotation that resetCamera sets leaves v as it is.
+        // v + w t + u x t with t = 2 u x v.
         public static Vector3 operator *(Quaternion q, Vector3 v)
         {
             Vector3 u = new Vector3(q.x, q.y, q.z);
