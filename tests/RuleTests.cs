@@ -29,7 +29,7 @@ public class RuleTests
     [Fact]
     public void TheContinueRingRunsOutInTwoSecondsOrOnNo()
     {
-        string[] crash = { "click menu", "click playClicked", "wait 0.1", "sdk VideoStateUpdate 2", "hit Block" };
+        string[] crash = Game.Play.Concat(new[] { "sdk VideoStateUpdate 2", "hit Block" }).ToArray();
         var shows = Game.Shows(Game.Run(crash.Concat(new[] { "wait 1.9", "show", "wait 0.2", "show" }).ToArray()));
         Assert.Equal(new[] { "continueGame", "gameOver" }, shows.Select(s => s["state"]));
         Assert.Equal("gameOver", Game.Show(crash.Append("click ifNo").ToArray())["state"]);
